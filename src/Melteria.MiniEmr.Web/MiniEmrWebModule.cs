@@ -199,6 +199,15 @@ namespace Melteria.MiniEmr.Web.Pages.MiniEmr.LabAnswers.EditModal
                 AnswersJson = global::System.Text.Json.JsonSerializer.Serialize(answers, new global::System.Text.Json.JsonSerializerOptions(global::System.Text.Json.JsonSerializerDefaults.Web));
             }
         }
+
+        /// <summary>
+        /// Save: replaces the order service's answers with the posted question names and values;
+        /// the antiforgery token is checked as on every Razor Pages POST.
+        /// </summary>
+        public async global::System.Threading.Tasks.Task<global::Microsoft.AspNetCore.Mvc.IActionResult> OnPostAsync([global::Microsoft.AspNetCore.Mvc.FromBody] global::System.Collections.Generic.Dictionary<string, string> answers) {
+            var result = await _labQuestionnaireAppService.SaveAnswersAsync(OrderServiceId, PatientId == global::System.Guid.Empty ? null : PatientId, answers);
+            return StatusCode(result.IsSuccess ? 204 : 400);
+        }
     }
 }
 

@@ -1,0 +1,56 @@
+// Example host: ASP.NET Core with the MiniEmr modules, a sign-in stand-in whose users and permissions
+// come from appsettings.json, and the front-end libraries from npm under /libs.
+using System.Security.Claims;
+using Melteria.MiniEmr;
+using Melteria.MiniEmr.Web;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.Extensions.FileProviders;
+using Volo.Abp.Authorization.Permissions;
+using Volo.Abp.Modularity;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Services.AddAuthentication("Cookies").AddCookie(options =>
+{
+    options.LoginPath = "/";
+    options.Events.OnRedirectToAccessDenied = context =>
+    {
+        context.Response.StatusCode = 403;
+        return Task.CompletedTask;
+    };
+});
+var application = await builder.Services.AddApplicationAsync<ExampleModule>();
+var app = builder.Build();
+await application.InitializeAsync(app.Services);
+app.UseStaticFiles();
+app.UseStaticFiles(new StaticFileOptions
+{
+    FileProvider = new PhysicalFileProvider(Path.Combine(app.Environment.ContentRootPath, "node_modules")),
+    RequestPath = "/libs"
+});
+app.UseAuthentication();
+app.UseAuthorization();
+app.MapRazorPages();
+// Sign-in stand-in: signs in a user of the Users section, with its permissions as claims.
+app.MapGet("/signin/{user}", async (string user, HttpContext context) =>
+{
+    var permissions = app.Configuration.GetSection("Users:" + user).Get<string[]>();
+    if (permissions == null) return Results.NotFound();
+    var claims = permissions.Select(p => new Claim(PermissionPolicyProvider.ClaimType, p)).Append(new Claim(ClaimTypes.Name, user));
+    await context.SignInAsync(new ClaimsPrincipal(new ClaimsIdentity(claims, "Cookies")));
+    return Results.Redirect("/");
+});
+app.MapGet("/signout", async (HttpContext context) =>
+{
+    await context.SignOutAsync();
+    return Results.Redirect("/");
+});
+app.Run();
+
+[DependsOn(typeof(MiniEmrWebModule), typeof(MiniEmrApplicationModule))]
+public class ExampleModule : AbpModule
+{
+}
+
+public partial class Program
+{
+}
