@@ -9,15 +9,8 @@ using Volo.Abp.Authorization.Permissions;
 using Volo.Abp.Modularity;
 
 var builder = WebApplication.CreateBuilder(args);
-builder.Services.AddAuthentication("Cookies").AddCookie(options =>
-{
-    options.LoginPath = "/";
-    options.Events.OnRedirectToAccessDenied = context =>
-    {
-        context.Response.StatusCode = 403;
-        return Task.CompletedTask;
-    };
-});
+builder.Services.AddAuthentication("Cookies").AddCookie(options => options.Events.OnRedirectToAccessDenied = options.Events.OnRedirectToLogin =
+    context => Task.FromResult(context.Response.StatusCode = 403));
 var application = await builder.Services.AddApplicationAsync<ExampleModule>();
 var app = builder.Build();
 await application.InitializeAsync(app.Services);
@@ -39,18 +32,9 @@ app.MapGet("/signin/{user}", async (string user, HttpContext context) =>
     await context.SignInAsync(new ClaimsPrincipal(new ClaimsIdentity(claims, "Cookies")));
     return Results.Redirect("/");
 });
-app.MapGet("/signout", async (HttpContext context) =>
-{
-    await context.SignOutAsync();
-    return Results.Redirect("/");
-});
 app.Run();
 
 [DependsOn(typeof(MiniEmrWebModule), typeof(MiniEmrApplicationModule))]
-public class ExampleModule : AbpModule
-{
-}
+public class ExampleModule : AbpModule;
 
-public partial class Program
-{
-}
+public partial class Program;

@@ -1,19 +1,14 @@
 // Stands in for ABP's AutoMapper integration (Volo.Abp.AutoMapper), not served here. No page of the
-// module maps objects and no mapper library is used: the options record whose maps were asked for.
-using System.Reflection;
+// module maps objects, so no maps are made.
 using Volo.Abp.Modularity;
 
 namespace Volo.Abp.AutoMapper
 {
-    public class AbpAutoMapperModule : AbpModule
-    {
-    }
+    public class AbpAutoMapperModule : AbpModule;
 
     public class AbpAutoMapperOptions
     {
-        public Dictionary<Assembly, bool> MapAssemblies { get; } = new();
-
-        public void AddMaps<TModule>(bool validate = false) => MapAssemblies[typeof(TModule).Assembly] = validate;
+        public void AddMaps<TModule>(bool validate = false) { }
     }
 }
 

@@ -31,11 +31,7 @@ public class ApplicationMenu(string name)
     public string Name { get; } = name;
     public List<ApplicationMenuItem> Items { get; } = new();
 
-    public ApplicationMenu AddItem(ApplicationMenuItem item)
-    {
-        Items.Add(item);
-        return this;
-    }
+    public ApplicationMenu AddItem(ApplicationMenuItem item) { Items.Add(item); return this; }
 }
 
 public class ApplicationMenuItem(string name, string displayName, string url = null, string icon = null)
@@ -49,29 +45,13 @@ public class ApplicationMenuItem(string name, string displayName, string url = n
     public string[] RequiredFeatures { get; private set; } = [];
     public string[] RequiredPermissions { get; private set; } = [];
 
-    public ApplicationMenuItem AddItem(ApplicationMenuItem item)
-    {
-        Items.Add(item);
-        return this;
-    }
+    public ApplicationMenuItem AddItem(ApplicationMenuItem item) { Items.Add(item); return this; }
 
-    public ApplicationMenuItem RequireAuthenticated()
-    {
-        RequiresAuthentication = true;
-        return this;
-    }
+    public ApplicationMenuItem RequireAuthenticated() { RequiresAuthentication = true; return this; }
 
-    public ApplicationMenuItem RequireFeatures(params string[] features)
-    {
-        RequiredFeatures = features;
-        return this;
-    }
+    public ApplicationMenuItem RequireFeatures(params string[] features) { RequiredFeatures = features; return this; }
 
-    public ApplicationMenuItem RequirePermissions(params string[] permissions)
-    {
-        RequiredPermissions = permissions;
-        return this;
-    }
+    public ApplicationMenuItem RequirePermissions(params string[] permissions) { RequiredPermissions = permissions; return this; }
 }
 
 public class MenuManager(IOptions<AbpNavigationOptions> options, IServiceProvider serviceProvider, IAuthorizationService authorizationService)
@@ -85,9 +65,7 @@ public class MenuManager(IOptions<AbpNavigationOptions> options, IServiceProvide
         return menu;
     }
 
-    /// <summary>
-    /// Drops items whose requirements fail, and items with no URL left with no child item.
-    /// </summary>
+    // Drops items whose requirements fail, and items with no URL left with no child item.
     private async Task RemoveHiddenAsync(List<ApplicationMenuItem> items, ClaimsPrincipal user)
     {
         foreach (var item in items.ToList())

@@ -6,7 +6,5 @@ public class MiniEmrApplicationContractsModule : AbpModule
 {
 }
 
-/// <summary>
-/// The outcome of a service call: a value when IsSuccess, else an error text.
-/// </summary>
+// The outcome of a service call: a value when IsSuccess, else an error text.
 public record ServiceResult<T>(bool IsSuccess, T Value, string Error = null);

@@ -7,10 +7,7 @@ using Volo.Abp.Modularity;
 
 namespace Melteria.MiniEmr;
 
-/// <summary>
-/// Stores lab questions and answers in the SQLite database of connection string MiniEmr; the
-/// database is created, with the seed, at start.
-/// </summary>
+// Stores lab questions and answers in the SQLite database of connection string MiniEmr; the database is created, with the seed, at start.
 [DependsOn(typeof(MiniEmrApplicationContractsModule))]
 public class MiniEmrApplicationModule : AbpModule
 {

@@ -200,10 +200,7 @@ namespace Melteria.MiniEmr.Web.Pages.MiniEmr.LabAnswers.EditModal
             }
         }
 
-        /// <summary>
-        /// Save: replaces the order service's answers with the posted question names and values;
-        /// the antiforgery token is checked as on every Razor Pages POST.
-        /// </summary>
+        // Save: replaces the order service's answers; the antiforgery token is checked.
         public async global::System.Threading.Tasks.Task<global::Microsoft.AspNetCore.Mvc.IActionResult> OnPostAsync([global::Microsoft.AspNetCore.Mvc.FromBody] global::System.Collections.Generic.Dictionary<string, string> answers) {
             var result = await _labQuestionnaireAppService.SaveAnswersAsync(OrderServiceId, PatientId == global::System.Guid.Empty ? null : PatientId, answers);
             return StatusCode(result.IsSuccess ? 204 : 400);

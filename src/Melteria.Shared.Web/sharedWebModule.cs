@@ -3,9 +3,7 @@ using Volo.Abp.Modularity;
 
 namespace Melteria.Shared.Web;
 
-/// <summary>
-/// The product's shared web module; the web modules of the product depend on it for the theme.
-/// </summary>
+// The product's shared web module; the web modules of the product depend on it for the theme.
 [DependsOn(typeof(AbpAspNetCoreMvcUiThemeSharedModule))]
 public class sharedWebModule : AbpModule
 {

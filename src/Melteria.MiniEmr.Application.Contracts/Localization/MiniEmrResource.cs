@@ -1,8 +1,6 @@
 namespace Melteria.MiniEmr.Localization;
 
-/// <summary>
-/// Marks the module's texts, kept in MiniEmrResource.resx beside this file.
-/// </summary>
+// Marks the module's texts, kept in MiniEmrResource.resx beside this file.
 public class MiniEmrResource
 {
 }

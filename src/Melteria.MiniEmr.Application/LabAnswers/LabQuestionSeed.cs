@@ -1,8 +1,6 @@
 namespace Melteria.MiniEmr.LabAnswers;
 
-/// <summary>
-/// The questionnaires of two lab services, with a question of every type; choices are "value=label".
-/// </summary>
+// The questionnaires of two lab services, with a question of every type; choices are "value=label".
 public static class LabQuestionSeed
 {
     public static readonly Guid BloodCount = new("5b7e3c1a-0d44-4f0e-9a51-1c2f6e8d0b01");

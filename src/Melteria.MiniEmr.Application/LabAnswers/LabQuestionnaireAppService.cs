@@ -8,29 +8,16 @@ public class LabQuestionnaireAppService(MiniEmrDbContext dbContext) : ILabQuesti
     public async Task<ServiceResult<List<LabQuestionnaireDto>>> GetQuestionnaireAsync(Guid? patientId, List<Guid> serviceIds)
     {
         var questions = await dbContext.LabQuestions.Include(q => q.Choices).Where(q => serviceIds.Contains(q.ServiceId)).ToListAsync();
-        var services = new List<LabQuestionnaireDto>();
-        foreach (var serviceId in serviceIds)
+        var services = serviceIds.Select(serviceId => new LabQuestionnaireDto(serviceId, new())).ToList();
+        foreach (var question in questions)
         {
-            var service = new LabQuestionnaireDto { ServiceId = serviceId };
-            foreach (var question in questions.Where(q => q.ServiceId == serviceId))
-            {
-                service.Questions.Add(new LabQuestionnaireQuestionDto
-                {
-                    Name = question.Name,
-                    Title = question.Title,
-                    Type = question.Type,
-                    IsRequired = question.IsRequired,
-                    IsChronic = question.IsChronic,
-                    SortOrder = question.SortOrder,
-                    Choices = question.Choices.Select(c => new LabQuestionnaireChoiceDto { Value = c.Value, Label = c.Label, SortOrder = c.SortOrder }).ToList(),
-                    // A chronic condition stays: the patient's latest answer to the same question.
-                    PrefilledValue = question.IsChronic && patientId != null
-                        ? await dbContext.LabAnswers.Where(a => a.PatientId == patientId && a.QuestionName == question.Name)
-                            .OrderByDescending(a => a.Id).Select(a => a.Value).FirstOrDefaultAsync()
-                        : null
-                });
-            }
-            services.Add(service);
+            // A chronic condition stays: the patient's latest answer to the same question.
+            var prefilledValue = question.IsChronic && patientId != null
+                ? await dbContext.LabAnswers.Where(a => a.PatientId == patientId && a.QuestionName == question.Name)
+                    .OrderByDescending(a => a.Id).Select(a => a.Value).FirstOrDefaultAsync()
+                : null;
+            services.First(s => s.ServiceId == question.ServiceId).Questions.Add(new(question.Name, question.Title, question.Type, question.IsRequired,
+                question.IsChronic, question.SortOrder, question.Choices.Select(c => new LabQuestionnaireChoiceDto(c.Value, c.Label, c.SortOrder)).ToList(), prefilledValue));
         }
         return new(true, services);
     }
@@ -38,7 +25,7 @@ public class LabQuestionnaireAppService(MiniEmrDbContext dbContext) : ILabQuesti
     public async Task<ServiceResult<List<LabAnswerDto>>> GetAnswersAsync(Guid orderServiceId)
     {
         var answers = await dbContext.LabAnswers.Where(a => a.OrderServiceId == orderServiceId).OrderBy(a => a.Id)
-            .Select(a => new LabAnswerDto { QuestionName = a.QuestionName, Value = a.Value }).ToListAsync();
+            .Select(a => new LabAnswerDto(a.QuestionName, a.Value)).ToListAsync();
         return new(true, answers);
     }
 

@@ -29,9 +29,7 @@ public class LabQuestionChoice
     public int SortOrder { get; set; }
 }
 
-/// <summary>
-/// One saved answer; a greater Id was saved later.
-/// </summary>
+// One saved answer; a greater Id was saved later.
 public class LabAnswer
 {
     public int Id { get; set; }
