@@ -1,5 +1,4 @@
-// Example host: ASP.NET Core with the MiniEmr modules, a sign-in stand-in whose users and permissions
-// come from appsettings.json, and the front-end libraries from npm under /libs.
+// Example host: the MiniEmr modules, a sign-in stand-in and the npm libraries under /libs.
 using System.Security.Claims;
 using Melteria.MiniEmr;
 using Melteria.MiniEmr.Web;
@@ -23,7 +22,7 @@ app.UseStaticFiles(new StaticFileOptions
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapRazorPages();
-// Sign-in stand-in: signs in a user of the Users section, with its permissions as claims.
+// Sign-in stand-in: a user of the Users setting, with its permissions as claims.
 app.MapGet("/signin/{user}", async (string user, HttpContext context) =>
 {
     var permissions = app.Configuration.GetSection("Users:" + user).Get<string[]>();

@@ -1,5 +1,4 @@
-// Stands in for ABP's navigation (Volo.Abp.UI.Navigation), not served here: menus built from the
-// registered contributors, without the items whose requirements the user does not meet.
+// Stands in for ABP's navigation (Volo.Abp.UI.Navigation), not served here.
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.DependencyInjection;

@@ -7,14 +7,14 @@ using Volo.Abp.Modularity;
 
 namespace Melteria.MiniEmr;
 
-// Stores lab questions and answers in the SQLite database of connection string MiniEmr; the database is created, with the seed, at start.
+// Lab questions and answers in SQLite; the database is created, with the seed, at start.
 [DependsOn(typeof(MiniEmrApplicationContractsModule))]
 public class MiniEmrApplicationModule : AbpModule
 {
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
-        var connectionString = context.Services.GetConfiguration().GetConnectionString("MiniEmr");
-        context.Services.AddDbContext<MiniEmrDbContext>(options => options.UseSqlite(connectionString));
+        var configuration = context.Services.GetConfiguration();
+        context.Services.AddDbContext<MiniEmrDbContext>(options => options.UseSqlite(configuration.GetConnectionString("MiniEmr")));
     }
 
     public override void OnApplicationInitialization(ApplicationInitializationContext context)

@@ -34,14 +34,14 @@ public class HostTests
     }
 
     [Theory]
-    [InlineData("doctor", true, HttpStatusCode.OK)]
-    [InlineData("nurse", true, HttpStatusCode.Forbidden)]
-    [InlineData("doctor", false, HttpStatusCode.Forbidden)]
-    public async Task MenuAndPatientVaultNeedThePermissionAndTheFeature(string user, bool feature, HttpStatusCode status)
+    [InlineData("doctor", true, true)]
+    [InlineData("nurse", true, false)]
+    [InlineData("doctor", false, false)]
+    public async Task MenuAndPatientVaultNeedThePermissionAndTheFeature(string user, bool feature, bool shown)
     {
         var client = SignIn(user, feature);
-        Assert.Equal(status == HttpStatusCode.OK, (await client.GetStringAsync("/")).Contains("<i class=\"fa fa-notes-medical\"></i> Medical record"));
-        Assert.Equal(status, (await client.GetAsync("/MiniEmr/Patients")).StatusCode);
+        Assert.Equal(shown, (await client.GetStringAsync("/")).Contains("<i class=\"fa fa-notes-medical\"></i> Medical record"));
+        Assert.Equal(shown ? HttpStatusCode.OK : HttpStatusCode.Forbidden, (await client.GetAsync("/MiniEmr/Patients")).StatusCode);
         Assert.Equal(feature, (await client.GetAsync(Dialog(LabQuestionSeed.BloodCount, 1, 1))).IsSuccessStatusCode);
     }
 

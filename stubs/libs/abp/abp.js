@@ -1,6 +1,5 @@
-// Stands in for the part of ABP's theme script that the module's scripts call: permission checks,
-// localized texts and the entity-action lists that pages render as row actions. The layout sets
-// abp.auth.grantedPolicies and abp.localization.values from the server first.
+// Stands in for the part of ABP's theme script that the module's scripts call; the host's layout
+// sets abp.auth.grantedPolicies and abp.localization.values first.
 var abp = window.abp || {};
 abp.auth.isGranted = function (name) { return !!abp.auth.grantedPolicies[name]; };
 abp.localization.getResource = function (resource) {
