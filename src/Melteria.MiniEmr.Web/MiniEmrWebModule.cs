@@ -9,6 +9,7 @@
  */
 using System.Linq;
 using Microsoft.Extensions.DependencyInjection;
+using Volo.Abp.AspNetCore.Mvc.UI.Bundling;
 using Volo.Abp.Authorization.Permissions;
 using Volo.Abp.Features;
 using Volo.Abp.UI.Navigation;
@@ -70,7 +71,7 @@ namespace Melteria.MiniEmr.Web
                 options.ScriptBundles.Configure(
                     "Melteria.UserManagement.Web.Pages.Patient.IndexModel",
                     bundleConfiguration => {
-                        global::Volo.Abp.AspNetCore.Mvc.UI.Bundling.BundleConfigurationExtensions.AddFiles( bundleConfiguration,
+                        bundleConfiguration.AddFiles(
                             "/Pages/MiniEmr/Patients/PatientEntityActions.js"
                         );
                     }
